@@ -129,6 +129,7 @@ public class CasesSort : MonoBehaviour
             // Approaches zero at rollPower units per second, e.g. 590 at a power of 100 stops in
             // 5.9 seconds.
             rollSpeed = Mathf.MoveTowards(rollSpeed, 0, rollPower * Time.deltaTime);  
+            rollPanel.transform.localPosition += new Vector3(rollSpeed * Time.deltaTime, 0, 0);
 
             // Check If Sprite
             checkSprite = Physics2D.Raycast(lineChecker.transform.position, Vector2.up);
@@ -194,7 +195,7 @@ public class CasesSort : MonoBehaviour
                     soundCheck = false;
                 }
             } else {
-                // Stopping between items nudges the speed to a small positive value so the strip
+                // Stopping between items nudges the speed to a little past -10 toward 3, so the strip
                 // moves on to an item.
                 if (rollSpeed == 0) {
                     rollSpeed = Mathf.MoveTowards(-10, 3, rollPower * Time.deltaTime);

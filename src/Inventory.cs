@@ -150,8 +150,8 @@ public class Inventory : MonoBehaviour
     {
         if(Input.GetMouseButtonDown(0))
         {
-            // selectedItem is set elsewhere; a press lifts it to the canvas so it draws above the
-            // slots.
+            // selectedItem is set by Item.OnMouseEnter; a press lifts it to the canvas so it draws
+            // above the slots.
             if (selectedItem != null) {
                 canGrab = true;
                 SelectedItemGrabbed(false);

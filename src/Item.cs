@@ -6,6 +6,7 @@ using UnityEngine;
 public class Item : MonoBehaviour
 {
     CasesSort caseSort;
+    Inventory inventory;
 
     public int _id;
     public int _lvl;
@@ -14,8 +15,9 @@ public class Item : MonoBehaviour
 
     void Start()
     {
-        // Expects an object named "Canvas" that carries CasesSort.
+        // Expects an object named "Canvas" that carries CasesSort and Inventory.
         caseSort = GameObject.Find("Canvas").GetComponent<CasesSort>();
+        inventory = GameObject.Find("Canvas").GetComponent<Inventory>();
         // Sold entries destroy themselves on start.
         if (this.name == "e-e-e") {
             Destroy(this.gameObject);
@@ -38,4 +40,17 @@ public class Item : MonoBehaviour
     {
         caseSort.SellItem(_case, _lvl, _id, _number);
     }        
+
+    void OnMouseEnter()
+    {
+        inventory.selectedItem = this.transform;
+    }
+
+    void OnMouseExit()
+    {
+        // A dragged item stays selected until it is dropped.
+        if (!inventory.canGrab) {
+            inventory.selectedItem = null;
+        }
+    }
 }
