@@ -170,16 +170,14 @@ public class Inventory : MonoBehaviour
         {
             if (selectedItem != null) {
                 if (selectedSlot == null) {
-                    // With no target slot the item goes back only if its origin is still empty.
-                    if (originalSlot.childCount < 1) {
-                        selectedItem.SetParent(originalSlot);
-                    }
+                    // With no target slot the item goes back to its origin, stacked items or not.
+                    selectedItem.SetParent(originalSlot);
                 } else {
                     if (selectedSlot.childCount > 0) {
                         // Dropping on a filled slot moves that slot's item to the origin, which
                         // swaps the two.
                         selectedSlot.GetChild(0).SetParent(originalSlot);
-                        originalSlot.GetChild(0).localPosition = Vector3.zero;
+                        originalSlot.GetChild(originalSlot.childCount - 1).localPosition = Vector3.zero;
                         selectedItem.SetParent(selectedSlot);
                     }
                     selectedItem.SetParent(selectedSlot);

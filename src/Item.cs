@@ -32,7 +32,7 @@ public class Item : MonoBehaviour
     {
         // Restores a zero scale to 1 each frame so the item does not stay invisible.
         if (this.transform.localScale.y == 0) {
-            this.transform.localScale = new Vector2(1, 1);
+            this.transform.localScale = new Vector3(1, 1, 1);
         }        
     }
 

@@ -179,6 +179,12 @@ public class JobTests
         Assert.Equal("Dusk Gloves", Slot(1).GetChild(0).GetComponent<Image>().sprite.name);
         Assert.Equal(0, Slot(2).childCount);
         Assert.Null(GameObject.Find("e-e-e"));
+
+        // An item whose height reaches zero is restored to a full scale.
+        Transform item = Slot(1).GetChild(0);
+        item.localScale = new Vector3(1, 0, 1);
+        Game.Frame();
+        Assert.Equal((1f, 1f, 1f), (item.localScale.x, item.localScale.y, item.localScale.z));
     }
 
     [Fact]
@@ -208,7 +214,7 @@ public class JobTests
     [Fact]
     public void DragMovesSwapsOrPutsBack()
     {
-        Saved("0-0-0", "0-1-0", "0-2-0");
+        Saved("0-0-0", "0-1-0", "0-2-0", "0-3-0", "0-3-0");
         Game.Start();
         Run("drag 0 5");
         Assert.Equal(0, Slot(0).childCount);
@@ -220,6 +226,9 @@ public class JobTests
 
         Run("drag 2 -1");
         Assert.Equal("0-1-0", Slot(2).GetChild(0).name);
+        // One item of a stack goes back to the stack.
+        Run("drag 3 -1");
+        Assert.Equal(2, Slot(3).childCount);
         Assert.All(GameObject.FindGameObjectsWithTag("Item"), item => Assert.True(item.GetComponent<Collider>().enabled));
     }
 
