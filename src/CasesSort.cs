@@ -79,9 +79,9 @@ public class CasesSort : MonoBehaviour
     public Text nameSell;
     public Image spriteSell;
     public Text priceSell;
-    float nprice;
-    string sName;
-    public static int iNum;
+    float sellPrice;
+    string sellId;
+    public static int sellNumber;
     
     bool soundCheck;
     string indexCheck;
@@ -311,36 +311,36 @@ public class CasesSort : MonoBehaviour
     /// n is the inventory slot number whose saved id is checked again in SellThisItem.
     /// </summary>
     public void SellItem(int c, int l, int w, int n) {
-        sName = c + "-" + l + "-" + w;
+        sellId = c + "-" + l + "-" + w;
         switch (l) {
             case 0:
                 nameSell.text = casesList[c].caseWeaponBlue[w].itemName;
                 spriteSell.sprite = casesList[c].caseWeaponBlue[w].itemSprite;
-                nprice = casesList[c].caseWeaponBlue[w].itemPrice;
+                sellPrice = casesList[c].caseWeaponBlue[w].itemPrice;
                 break;
             case 1:
                 nameSell.text = casesList[c].caseWeaponPurple[w].itemName;
                 spriteSell.sprite = casesList[c].caseWeaponPurple[w].itemSprite;
-                nprice = casesList[c].caseWeaponPurple[w].itemPrice;
+                sellPrice = casesList[c].caseWeaponPurple[w].itemPrice;
                 break;
             case 2:
                 nameSell.text = casesList[c].caseWeaponPink[w].itemName;
                 spriteSell.sprite = casesList[c].caseWeaponPink[w].itemSprite;
-                nprice = casesList[c].caseWeaponPink[w].itemPrice;
+                sellPrice = casesList[c].caseWeaponPink[w].itemPrice;
                 break;
             case 3:
                 nameSell.text = casesList[c].caseWeaponRed[w].itemName;
                 spriteSell.sprite = casesList[c].caseWeaponRed[w].itemSprite;
-                nprice = casesList[c].caseWeaponRed[w].itemPrice;
+                sellPrice = casesList[c].caseWeaponRed[w].itemPrice;
                 break;
             case 4:
                 nameSell.text = casesList[c].caseWeaponYellow[w].itemName;
                 spriteSell.sprite = casesList[c].caseWeaponYellow[w].itemSprite;
-                nprice = casesList[c].caseWeaponYellow[w].itemPrice;
+                sellPrice = casesList[c].caseWeaponYellow[w].itemPrice;
                 break;
         }
-        priceSell.text = nprice.ToString("f2") + " $";
-        iNum = n;
+        priceSell.text = sellPrice.ToString("f2") + " $";
+        sellNumber = n;
         AudiosManager.instance.PlayingSound("Info");
         sellPanel.SetActive(true);
     }
@@ -348,9 +348,9 @@ public class CasesSort : MonoBehaviour
     public void SellThisItem() {
         // Sells only if the saved id still matches, then marks the slot "e-e-e" so the count is
         // kept and indices stay stable.
-        if (sName == PlayerPrefs.GetString("InvId" + iNum)) {
-            PlayerPrefs.SetString("InvId" + iNum, "e-e-e");
-            PlayerPrefs.SetFloat("Balance", PlayerPrefs.GetFloat("Balance") + nprice);
+        if (sellId == PlayerPrefs.GetString("InvId" + sellNumber)) {
+            PlayerPrefs.SetString("InvId" + sellNumber, "e-e-e");
+            PlayerPrefs.SetFloat("Balance", PlayerPrefs.GetFloat("Balance") + sellPrice);
             sellPanel.SetActive(false);
             SceneManager.LoadScene(1);
         }

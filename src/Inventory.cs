@@ -67,7 +67,7 @@ public class Inventory : MonoBehaviour
         }
     }
 
-    public void SetItem(string id, int nn)
+    public void SetItem(string id, int number)
     {
         // Sold entries are skipped, so no object is made for them.
         if (id != "e-e-e") {
@@ -82,7 +82,7 @@ public class Inventory : MonoBehaviour
             itemPrefab.GetComponent<Item>()._id = weaponId;
             itemPrefab.GetComponent<Item>()._lvl = levelId;
             itemPrefab.GetComponent<Item>()._case = caseId;
-            itemPrefab.GetComponent<Item>()._number = nn;
+            itemPrefab.GetComponent<Item>()._number = number;
 
             switch (levelId) {
                 case 0:
