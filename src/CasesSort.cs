@@ -114,7 +114,7 @@ public class CasesSort : MonoBehaviour
         // Index i of weaponImages is paired with index i of the prefabs, so both arrays need at
         // least the prefabs' length.
         for (int i = 0; i < WeaponLevelPrefabs.Length; i++) {
-            weaponImages[i].sprite = WeaponLevelPrefabs[i].gameObject.GetComponent<Image>().sprite;
+            weaponImages[i].sprite = WeaponLevelPrefabs[i].GetComponent<Image>().sprite;
         }
 
         if (!PlayerPrefs.HasKey("CasesAll")) {

@@ -86,19 +86,19 @@ public class Inventory : MonoBehaviour
 
             switch (levelId) {
                 case 0:
-                    itemPrefab.gameObject.GetComponent<Image>().sprite = casesSort.casesList[caseId].caseWeaponBlue[weaponId].itemSprite;
+                    itemPrefab.GetComponent<Image>().sprite = casesSort.casesList[caseId].caseWeaponBlue[weaponId].itemSprite;
                     break;
                 case 1:
-                    itemPrefab.gameObject.GetComponent<Image>().sprite = casesSort.casesList[caseId].caseWeaponPurple[weaponId].itemSprite;
+                    itemPrefab.GetComponent<Image>().sprite = casesSort.casesList[caseId].caseWeaponPurple[weaponId].itemSprite;
                     break;
                 case 2:
-                    itemPrefab.gameObject.GetComponent<Image>().sprite = casesSort.casesList[caseId].caseWeaponPink[weaponId].itemSprite;
+                    itemPrefab.GetComponent<Image>().sprite = casesSort.casesList[caseId].caseWeaponPink[weaponId].itemSprite;
                     break;
                 case 3:
-                    itemPrefab.gameObject.GetComponent<Image>().sprite = casesSort.casesList[caseId].caseWeaponRed[weaponId].itemSprite;
+                    itemPrefab.GetComponent<Image>().sprite = casesSort.casesList[caseId].caseWeaponRed[weaponId].itemSprite;
                     break;
                 case 4:
-                    itemPrefab.gameObject.GetComponent<Image>().sprite = casesSort.casesList[caseId].caseWeaponYellow[weaponId].itemSprite;
+                    itemPrefab.GetComponent<Image>().sprite = casesSort.casesList[caseId].caseWeaponYellow[weaponId].itemSprite;
                     break;
             }
 
@@ -115,7 +115,7 @@ public class Inventory : MonoBehaviour
                 } else if (slots[i].transform.childCount == 0) {
                     I.transform.SetParent(slots[i].transform);
                     I.name = id;
-                    I.transform.GetChild(0).GetComponent<Text>().text = 1.ToString();
+                    I.transform.GetChild(0).GetComponent<Text>().text = "1";
                 }
             }
                         
