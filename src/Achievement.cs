@@ -59,9 +59,9 @@ public class Achievement : MonoBehaviour
                 achievementProgress.fillAmount = (float)PlayerPrefs.GetInt("achievement" + i) / achievement[i].forCompleteCount;
             }
 
-            GameObject A = Instantiate(achievementPrefab, new Vector2(0, 0), Quaternion.identity);
-            A.transform.SetParent(achievementContent.transform);
-            A.transform.localScale = new Vector2(1, 1);
+            GameObject card = Instantiate(achievementPrefab, new Vector2(0, 0), Quaternion.identity);
+            card.transform.SetParent(achievementContent.transform);
+            card.transform.localScale = new Vector2(1, 1);
         }
     }
 

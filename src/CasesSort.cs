@@ -147,13 +147,13 @@ public class CasesSort : MonoBehaviour
 
                         // Item object names are "case-level-weapon" as set in CasesRandom; these
                         // parts pick the list and entry.
-                        string[] o = checkSprite.collider.gameObject.name.Split(new string[] { "-" }, System.StringSplitOptions.RemoveEmptyEntries);
+                        string[] parts = checkSprite.collider.gameObject.name.Split(new string[] { "-" }, System.StringSplitOptions.RemoveEmptyEntries);
                                                                                                     
                         PlayerPrefs.SetInt("CasesAll", PlayerPrefs.GetInt("CasesAll") + 1);
 
-                        int.TryParse(o[0], out int c);
-                        int.TryParse(o[1], out int l);
-                        int.TryParse(o[2], out int w);
+                        int.TryParse(parts[0], out int c);
+                        int.TryParse(parts[1], out int l);
+                        int.TryParse(parts[2], out int w);
 
                         // Level 0 is blue through 4 yellow; some levels also bump a numbered
                         // achievement counter.
@@ -221,9 +221,9 @@ public class CasesSort : MonoBehaviour
             // The open button's name is the case index, which ButtonId parses back.
             OpenButton.name = i.ToString();
 
-            GameObject C = Instantiate(casePrefab, new Vector2(0, 0), Quaternion.identity);
-            C.transform.SetParent(caseContent.transform);
-            C.transform.localScale = new Vector2(1, 1);
+            GameObject caseCard = Instantiate(casePrefab, new Vector2(0, 0), Quaternion.identity);
+            caseCard.transform.SetParent(caseContent.transform);
+            caseCard.transform.localScale = new Vector2(1, 1);
         }
     }
 
@@ -256,10 +256,10 @@ public class CasesSort : MonoBehaviour
             }
             // A draw of 501 to 720 matches no branch, so the level and entry from the previous
             // pass are reused.
-            GameObject C = Instantiate(WeaponLevelPrefabs[weaponIndex], new Vector2(0, 0), Quaternion.identity);
-            C.name = caseID.ToString() + "-" + weaponIndex.ToString() + "-" + dropId.ToString();
-            C.transform.SetParent(rollPanel.transform);
-            C.transform.localScale = new Vector2(1, 1);
+            GameObject weapon = Instantiate(WeaponLevelPrefabs[weaponIndex], new Vector2(0, 0), Quaternion.identity);
+            weapon.name = caseID + "-" + weaponIndex + "-" + dropId;
+            weapon.transform.SetParent(rollPanel.transform);
+            weapon.transform.localScale = new Vector2(1, 1);
         }
     }
 

@@ -25,9 +25,9 @@ public class GamePauseCtr : MonoBehaviour {
     public void GamePause() {
         
         // The activity must define adPause; the using blocks release the Java references.
-        using (AndroidJavaClass m_class = new AndroidJavaClass("com.unity3d.player.UnityPlayer")) {
-            using (AndroidJavaObject m_activityOject = m_class.GetStatic<AndroidJavaObject>("currentActivity")) {
-                m_activityOject.Call("adPause");
+        using (AndroidJavaClass player = new AndroidJavaClass("com.unity3d.player.UnityPlayer")) {
+            using (AndroidJavaObject activity = player.GetStatic<AndroidJavaObject>("currentActivity")) {
+                activity.Call("adPause");
             }
         }
         // Zero time scale stops Time.deltaTime, which also freezes the roll.
@@ -51,9 +51,9 @@ public class GamePauseCtr : MonoBehaviour {
 
     public void QuitGame() {
         // Leaving the app is left to the activity's adQuit method.
-        using (AndroidJavaClass m_class = new AndroidJavaClass("com.unity3d.player.UnityPlayer")) {
-            using (AndroidJavaObject m_activityOject = m_class.GetStatic<AndroidJavaObject>("currentActivity")) {
-                m_activityOject.Call("adQuit");
+        using (AndroidJavaClass player = new AndroidJavaClass("com.unity3d.player.UnityPlayer")) {
+            using (AndroidJavaObject activity = player.GetStatic<AndroidJavaObject>("currentActivity")) {
+                activity.Call("adQuit");
             }
         }
     }

@@ -47,10 +47,10 @@ public class Inventory : MonoBehaviour
 
         for (int i = 0; i < inventorySlotCount ; i++)
         {
-            GameObject G = Instantiate(slotPrefab, new Vector2(0, 0), Quaternion.identity);
-            G.transform.SetParent(inventorySlots.transform);
-            G.transform.localScale = new Vector2(1,1);
-            slots.Add(G);  
+            GameObject slot = Instantiate(slotPrefab, new Vector2(0, 0), Quaternion.identity);
+            slot.transform.SetParent(inventorySlots.transform);
+            slot.transform.localScale = new Vector2(1,1);
+            slots.Add(slot);  
         }
 
         ReloadItems();
@@ -71,11 +71,11 @@ public class Inventory : MonoBehaviour
     {
         // Sold entries are skipped, so no object is made for them.
         if (id != "e-e-e") {
-            string[] o = id.Split(new string[] { "-" }, System.StringSplitOptions.RemoveEmptyEntries);
+            string[] parts = id.Split(new string[] { "-" }, System.StringSplitOptions.RemoveEmptyEntries);
 
-            int.TryParse(o[0], out caseId);
-            int.TryParse(o[1], out levelId);
-            int.TryParse(o[2], out weaponId);
+            int.TryParse(parts[0], out caseId);
+            int.TryParse(parts[1], out levelId);
+            int.TryParse(parts[2], out weaponId);
 
             // Fields and the sprite are written into the prefab asset itself before cloning, so
             // each clone copies the values set just before it.
@@ -102,24 +102,24 @@ public class Inventory : MonoBehaviour
                     break;
             }
 
-            GameObject I = Instantiate(itemPrefab, new Vector2(0, 0), Quaternion.identity);
+            GameObject item = Instantiate(itemPrefab, new Vector2(0, 0), Quaternion.identity);
 
             // Walks slots from the end; every match reparents the same object, so it ends in the
             // lowest-index match.
             for (int i = slots.Count - 1; i >= 0; i--) {
                 if (slots[i].transform.childCount > 0 && slots[i].transform.GetChild(0).name == id) {
-                    I.transform.SetParent(slots[i].transform);
-                    I.name = id;
+                    item.transform.SetParent(slots[i].transform);
+                    item.name = id;
                     // When joining a slot with a match, the label shows that slot's child count.
-                    I.transform.GetChild(0).GetComponent<Text>().text = slots[i].transform.childCount.ToString();
+                    item.transform.GetChild(0).GetComponent<Text>().text = slots[i].transform.childCount.ToString();
                 } else if (slots[i].transform.childCount == 0) {
-                    I.transform.SetParent(slots[i].transform);
-                    I.name = id;
-                    I.transform.GetChild(0).GetComponent<Text>().text = "1";
+                    item.transform.SetParent(slots[i].transform);
+                    item.name = id;
+                    item.transform.GetChild(0).GetComponent<Text>().text = "1";
                 }
             }
                         
-            I.transform.localScale = new Vector2(1, 1);
+            item.transform.localScale = new Vector2(1, 1);
         }
     }
 
