@@ -17,7 +17,7 @@ public class Item : MonoBehaviour
     {
         // Expects an object named "Canvas" that carries CasesSort and Inventory.
         caseSort = GameObject.Find("Canvas").GetComponent<CasesSort>();
-        inventory = GameObject.Find("Canvas").GetComponent<Inventory>();
+        inventory = caseSort.GetComponent<Inventory>();
         // Sold entries destroy themselves on start.
         if (this.name == "e-e-e") {
             Destroy(this.gameObject);
